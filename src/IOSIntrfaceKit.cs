@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Declares no members or state.
+/// </summary>
+public class IOSIntrfaceKit{
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class ThreadGenMesh : MonoBehaviour
+{
+    private void Start()
+    {
+
+    }
+
+    void Update()
+    {
+
+    }
+}
