@@ -88,7 +88,7 @@ public class GameCenterData : DataProvider
 
         ReportScore("com.solbezo.chicken.io.singleKillCount", userData.MaxKillRecord);
         ReportScore("com.solbezo.chicken.io.totalKillCount", userData.TotalKillCountRecord);
-        ReportScore("com.solbezo.chicken.io.score", userData.MaxScoreRecord);
+        ReportScore("com.solbezo.chicken.io.score", (long)userData.MaxScoreRecord);
     }
 
     /// <summary>

@@ -183,13 +183,13 @@ public struct INT : System.IEquatable<INT>
             return res;
         if (a.unit < b.unit)
         {
-            var dec = b.unit - (int)a.unit;
+            var dec = (int)b.unit - (int)a.unit;
             for (int i = 0; i < dec; i++)
                 res /= kNumberMaxValue;
         }
         else
         {
-            var dec = a.unit - (int)b.unit;
+            var dec = (int)a.unit - (int)b.unit;
             for (int i = 0; i < dec; i++)
                 res *= kNumberMaxValue;
         }
