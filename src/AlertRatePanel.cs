@@ -70,5 +70,6 @@ public class AlertRatePanel : MonoBehaviour
 
     public void AskTrueRate()
     {
+        Application.OpenURL("https://play.google.com/store/apps/details?id=" + Application.identifier);
     }
 }

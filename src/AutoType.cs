@@ -119,7 +119,7 @@ public class AutoType
         // A JSON long is not IsInt, so it is read from its text below.
         if (body.json.IsInt)
         {
-            return Convert.ToInt64(body.json);
+            return Convert.ToInt64((int)body.json);
         }
 
         var tmp = body.json.ToString();
@@ -152,7 +152,7 @@ public class AutoType
 
         if (body.json.IsInt)
         {
-            return Convert.ToDouble(body.json);
+            return Convert.ToDouble((int)body.json);
         }
 
         var tmp = body.json.ToString();
@@ -217,7 +217,7 @@ public class AutoType
 
         if (body.json.IsInt)
         {
-            return Convert.ToDecimal(body.json);
+            return Convert.ToDecimal((int)body.json);
         }
 
         var tmp = body.json.ToString();

@@ -27,8 +27,7 @@ public class CharacterChaseTarget : CharacterActionBase
     {
       return TaskStatus.Success;
     }
-    // Vector3.Angle is unsigned, so it only ever turns one way.
-    var angle = Vector3.Angle(character.transform.forward, (character.CurrentTargetTrail.Position - character.transform.position).normalized);
+    var angle = Vector3.SignedAngle(character.transform.forward, (character.CurrentTargetTrail.Position - character.transform.position).normalized, Vector3.up);
     character.CurrentAngle = angle;
     gameObject.transform.Find("Target").position = character.CurrentTargetTrail.Position;
     SetAngle(angle);

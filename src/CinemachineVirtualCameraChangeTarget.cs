@@ -32,6 +32,11 @@ public class CinemachineVirtualCameraChangeTarget : MonoBehaviour, IEvent
         AddLinsters();
     }
 
+    private void OnDestroy()
+    {
+        RemoveLinsters();
+    }
+
     public void AddLinsters()
     {
         EventCenter.AddListener<Character,Character>(EventDefine.OnCharacterDeath,HandheldOnCharacterDeath);

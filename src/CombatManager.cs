@@ -73,6 +73,7 @@ public class CombatManager : Singleton<CombatManager>
         base.OnDestroy();
         // Pending timers are cleared so callbacks don't fire into a torn-down scene.
         Singleton<TimerManager>.Instance.ClearTimers();
+        combat.GameOver();
     }
 
     #endregion

@@ -32,6 +32,13 @@ public class GameCenterData : DataProvider
 
     private void Authenticate()
     {
+        Social.localUser.Authenticate(success =>
+        {
+            if (success)
+            {
+                UpdateDataFromServer();
+            }
+        });
     }
     /// <summary>
     /// 从服务端取得数据

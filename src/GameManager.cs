@@ -452,7 +452,7 @@ public class GameManager : Manager<GameManager>, IEvent
 
     private void OnHandheldVibrate()
     {
-
+        Handheld.Vibrate();
     }
     #endregion
 }

@@ -168,6 +168,7 @@ public class PlayerController : Character
         userData.MaxScoreRecord = this.Score;
         userData.MaxKillRecord = this.KillCount;
         userData.AddTotalKillCount(this.KillCount);
+        SingletonWithOutMono<DataStore>.instance.DataProvider<GameCenterData>().ReportLocalScore();
         base.Death(killer);
     }
 }
