@@ -313,9 +313,8 @@ public class Character : MonoBehaviour
         trailHolder = null;
         AreaVertices = new List<Vector3>();
         AreaVertices2d = new Vector2[0];
-        // Inactive first, so listeners looking for a survivor don't find this one.
-        gameObject.SetActive(false);
         EventCenter.Broadcast<Character, Character>(EventDefine.OnCharacterDeath, killer, this);
+        gameObject.SetActive(false);
     }
 
     #endregion
