@@ -1,5 +1,6 @@
 // The engine's part at run time: loads Boot, runs frames at a fixed step, and plays the player's touches
-// from standard input, one command a line. After each frame it prints the UI texts that changed;
+// from standard input, one command a line. After each frame it prints the UI texts, input fields and
+// home skin that changed;
 // logs, scene loads, opened URLs and vibrations print as they happen.
 using System;
 using System.Collections.Generic;
@@ -117,6 +118,10 @@ public static class Program
         {
             var key = Path(text.transform);
             if (!texts.ContainsKey(key)) texts[key] = text.text;
+        }
+        foreach (var field in UnityEngine.Object.FindObjectsOfType<InputField>())
+        {
+            texts[Path(field.transform)] = field.text;
         }
         // The home character's skin, which the rewarded ad changes.
         foreach (var skin in UnityEngine.Object.FindObjectsOfType<CharacterRandomSkin>().Where(n => n.GetComponent<Character>() == null))

@@ -108,11 +108,6 @@ namespace BehaviorDesigner.Runtime.Tasks
         {
             return gameObject.GetComponent<T>();
         }
-
-        public Component GetComponent(Type type)
-        {
-            return gameObject.GetComponent(type);
-        }
     }
 
     public abstract class Action : Task
@@ -128,10 +123,7 @@ namespace BehaviorDesigner.Runtime.Tasks
     {
         public TaskDescriptionAttribute(string description)
         {
-            Description = description;
         }
-
-        public string Description { get; }
     }
 
     [AttributeUsage(AttributeTargets.Class)]
@@ -139,10 +131,7 @@ namespace BehaviorDesigner.Runtime.Tasks
     {
         public TaskIconAttribute(string iconPath)
         {
-            IconPath = iconPath;
         }
-
-        public string IconPath { get; }
     }
 
     [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property)]
@@ -150,10 +139,7 @@ namespace BehaviorDesigner.Runtime.Tasks
     {
         public TooltipAttribute(string tooltip)
         {
-            Tooltip = tooltip;
         }
-
-        public string Tooltip { get; }
     }
 }
 

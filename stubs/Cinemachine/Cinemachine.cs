@@ -15,7 +15,6 @@ namespace Cinemachine
 
         public UnityEngine.Transform LookAt
         {
-            get { return m_LookAt; }
             set { m_LookAt = value; }
         }
     }

@@ -17,9 +17,7 @@ namespace DG.Tweening
     public enum Ease
     {
         Linear,
-        InQuad,
         OutQuad,
-        InOutQuad,
         OutBack,
     }
 
@@ -129,7 +127,7 @@ namespace DG.Tweening
             this.getter = getter;
             this.setter = setter;
             this.endValue = endValue;
-            this.duration = Math.Max(duration, 0f);
+            this.duration = duration;
             ease = Ease.OutQuad;
         }
 
@@ -211,12 +209,8 @@ namespace DG.Tweening
             if (t >= 1f) return 1f;
             switch (ease)
             {
-                case Ease.InQuad:
-                    return t * t;
                 case Ease.OutQuad:
                     return 1f - (1f - t) * (1f - t);
-                case Ease.InOutQuad:
-                    return t < 0.5f ? 2f * t * t : 1f - 2f * (1f - t) * (1f - t);
                 case Ease.OutBack:
                     {
                         // Goes past the end value, then settles back on it.
@@ -293,7 +287,7 @@ namespace DG.Tweening
         // loops: -1 repeats forever.
         public static T SetLoops<T>(this T t, int loops, LoopType loopType) where T : Tween
         {
-            t.loops = loops < 0 ? -1 : loops;
+            t.loops = loops;
             t.loopType = loopType;
             return t;
         }
@@ -313,7 +307,7 @@ namespace DG.Tweening
         // The tween plays after what the sequence already holds, driven by the sequence from then on.
         public static Sequence Append(this Sequence s, Tween t)
         {
-            if (t != null && t != s) s.Add(t);
+            s.Add(t);
             return s;
         }
     }

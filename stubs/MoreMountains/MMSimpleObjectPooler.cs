@@ -18,7 +18,6 @@ namespace MoreMountains.Tools
         // Makes PoolSize waiting instances.
         public void FillObjectPool()
         {
-            if (GameObjectToPool == null) return;
             for (int i = 0; i < PoolSize; i++)
                 AddOne();
         }
@@ -38,7 +37,6 @@ namespace MoreMountains.Tools
             {
                 if (!obj.activeSelf) return obj;
             }
-            if (GameObjectToPool == null) return null;
             return AddOne();
         }
 

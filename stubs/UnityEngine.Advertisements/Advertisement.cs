@@ -34,15 +34,12 @@ namespace UnityEngine.Advertisements
         // No placement is ever ready while set; going offline drops the ads already loaded.
         public static bool Offline
         {
-            get { return offline; }
             set
             {
                 offline = value;
                 if (value) ready.Clear();
             }
         }
-
-        public static bool isInitialized { get; private set; }
 
         static Advertisement()
         {
@@ -52,18 +49,12 @@ namespace UnityEngine.Advertisements
                 ready.Clear();
                 offline = false;
                 pending = false;
-                isInitialized = false;
             };
         }
 
         public static void AddListener(IUnityAdsListener listener)
         {
-            if (listener != null && !listeners.Contains(listener)) listeners.Add(listener);
-        }
-
-        public static void RemoveListener(IUnityAdsListener listener)
-        {
-            listeners.Remove(listener);
+            if (!listeners.Contains(listener)) listeners.Add(listener);
         }
 
         // Placements not yet ready become ready next frame, and listeners hear of each then (never inside this call).
@@ -76,7 +67,6 @@ namespace UnityEngine.Advertisements
                 if (!pending) return;
                 pending = false;
                 if (offline) return;
-                isInitialized = true;
                 foreach (var placement in Placements.ToArray())
                 {
                     if (ready.Add(placement))
@@ -87,7 +77,7 @@ namespace UnityEngine.Advertisements
 
         public static bool IsReady(string placementId)
         {
-            return !offline && placementId != null && ready.Contains(placementId) && Placements.Contains(placementId);
+            return !offline && ready.Contains(placementId) && Placements.Contains(placementId);
         }
 
         // Listeners hear DidStart at once and DidFinish(Finished) a frame later; an unready placement finishes as Failed.

@@ -16,17 +16,7 @@ namespace UnityEngine.Events
 
         public void AddListener(UnityAction call)
         {
-            if (call != null) listeners.Add(call);
-        }
-
-        public void RemoveListener(UnityAction call)
-        {
-            listeners.Remove(call);
-        }
-
-        public void RemoveAllListeners()
-        {
-            listeners.Clear();
+            listeners.Add(call);
         }
 
         public void Invoke()
@@ -45,17 +35,7 @@ namespace UnityEngine.Events
 
         public void AddListener(UnityAction<T0> call)
         {
-            if (call != null) listeners.Add(call);
-        }
-
-        public void RemoveListener(UnityAction<T0> call)
-        {
-            listeners.Remove(call);
-        }
-
-        public void RemoveAllListeners()
-        {
-            listeners.Clear();
+            listeners.Add(call);
         }
 
         public void Invoke(T0 arg0)

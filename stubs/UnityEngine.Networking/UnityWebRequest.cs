@@ -51,10 +51,9 @@ namespace UnityEngine.Networking
 
         readonly CancellationTokenSource cancel = new CancellationTokenSource();
         volatile bool done;
-        bool sent;
 
         public string url { get; set; }
-        public DownloadHandler downloadHandler { get; set; } = new DownloadHandler();
+        public DownloadHandler downloadHandler { get; } = new DownloadHandler();
         public bool isNetworkError { get; private set; }
         public bool isHttpError { get; private set; }
         public string error { get; private set; }
@@ -73,8 +72,6 @@ namespace UnityEngine.Networking
 
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
-            if (sent) throw new InvalidOperationException("UnityWebRequest has already been sent");
-            sent = true;
             var operation = new UnityWebRequestAsyncOperation(this);
             string target = Redirect(url);
             if (target == null)

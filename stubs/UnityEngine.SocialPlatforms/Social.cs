@@ -9,23 +9,19 @@ namespace UnityEngine.SocialPlatforms
     public interface ILocalUser
     {
         string id { get; }
-        string userName { get; }
         bool authenticated { get; }
         void Authenticate(Action<bool> callback);
     }
 
     public interface IScore
     {
-        string leaderboardID { get; set; }
-        long value { get; set; }
-        string userID { get; }
+        long value { get; }
     }
 
     public interface ILeaderboard
     {
-        string id { get; set; }
+        string id { set; }
         IScore localUserScore { get; }
-        IScore[] scores { get; }
         void SetUserFilter(string[] userIDs);
         void LoadScores(Action<bool> callback);
     }
@@ -33,7 +29,6 @@ namespace UnityEngine.SocialPlatforms
     internal class LocalUser : ILocalUser
     {
         public string id => "local";
-        public string userName => Environment.UserName;
         public bool authenticated { get; set; }
 
         public void Authenticate(Action<bool> callback)
@@ -45,25 +40,19 @@ namespace UnityEngine.SocialPlatforms
 
     internal class Score : IScore
     {
-        public string leaderboardID { get; set; }
         public long value { get; set; }
-        public string userID { get; set; }
     }
 
     internal class Leaderboard : ILeaderboard
     {
-        string[] userFilter;
-
         public string id { get; set; }
         public IScore localUserScore { get; private set; }
-        public IScore[] scores { get; private set; } = new IScore[0];
 
         public void SetUserFilter(string[] userIDs)
         {
-            userFilter = userIDs;
         }
 
-        // Only the local user has scores here; the filter can leave them out of scores, not out of localUserScore.
+        // Only the local user has scores here.
         public void LoadScores(Action<bool> callback)
         {
             var user = Social.localUser;
@@ -73,8 +62,6 @@ namespace UnityEngine.SocialPlatforms
                 return;
             }
             localUserScore = Social.BestScore(id);
-            bool listed = localUserScore != null && (userFilter == null || Array.IndexOf(userFilter, user.id) >= 0);
-            scores = listed ? new[] { localUserScore } : new IScore[0];
             callback?.Invoke(true);
         }
     }
@@ -116,7 +103,7 @@ namespace UnityEngine
         // Keeps the best score per leaderboard id; fails while the local user is not signed in.
         public static void ReportScore(long score, string board, Action<bool> callback)
         {
-            if (!user.authenticated || board == null)
+            if (!user.authenticated)
             {
                 callback?.Invoke(false);
                 return;
@@ -127,8 +114,8 @@ namespace UnityEngine
 
         internal static IScore BestScore(string board)
         {
-            if (board == null || !best.TryGetValue(board, out long value)) return null;
-            return new Score { leaderboardID = board, value = value, userID = user.id };
+            if (!best.TryGetValue(board, out long value)) return null;
+            return new Score { value = value };
         }
     }
 }

@@ -1,6 +1,5 @@
 // Stand-in for Unity's Animator and StateMachineBehaviour: a small state machine (states with behaviours,
 // transitions on bool, int and trigger parameters) written from this project's callers, not the real code.
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -52,18 +51,13 @@ namespace UnityEngine
         /// <summary>Adds a state; the first one added is the default state.</summary>
         public RuntimeAnimatorController AddState(string name, params StateMachineBehaviour[] behaviours)
         {
-            if (FindState(name) != null) throw new ArgumentException("Duplicate animator state " + name);
-            states.Add(new State { name = name, behaviours = behaviours ?? new StateMachineBehaviour[0] });
+            states.Add(new State { name = name, behaviours = behaviours });
             return this;
         }
 
         /// <summary>Adds a transition; from == null means Any State, value == null means a trigger.</summary>
         public RuntimeAnimatorController AddTransition(string from, string to, string parameter, object value)
         {
-            if (from != null && FindState(from) == null) throw new ArgumentException("Unknown animator state " + from);
-            if (FindState(to) == null) throw new ArgumentException("Unknown animator state " + to);
-            if (value != null && !(value is bool) && !(value is int))
-                throw new ArgumentException("Transition value must be bool, int or null (trigger)");
             transitions.Add(new Transition { from = from, to = to, parameter = parameter, value = value });
             return this;
         }
@@ -88,24 +82,11 @@ namespace UnityEngine
         public bool GetBool(string name) { return parameters.TryGetValue(name, out var v) && v is bool b && b; }
         public void SetInteger(string name, int value) { parameters[name] = value; }
         public int GetInteger(string name) { return parameters.TryGetValue(name, out var v) && v is int i ? i : 0; }
-        public void SetFloat(string name, float value) { parameters[name] = value; }
-        public float GetFloat(string name) { return parameters.TryGetValue(name, out var v) && v is float f ? f : 0f; }
         public void SetTrigger(string name) { triggers.Add(name); }
-        public void ResetTrigger(string name) { triggers.Remove(name); }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
             return new AnimatorStateInfo(current?.name);
-        }
-
-        /// <summary>This animator's own copy of the first behaviour of type T, or null.</summary>
-        public T GetBehaviour<T>() where T : StateMachineBehaviour
-        {
-            if (!PrepareCopies()) return null;
-            foreach (var list in copies.Values)
-                foreach (var b in list)
-                    if (b is T t) return t;
-            return null;
         }
 
         // Makes this animator's copies of the controller's behaviours (once per controller).

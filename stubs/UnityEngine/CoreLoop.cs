@@ -221,7 +221,6 @@ namespace UnityEngine
             public MonoBehaviour owner;
             public Stack<IEnumerator> stack = new Stack<IEnumerator>();
             public object waiting;
-            public float resumeTime;
             public Coroutine handle;
         }
 
@@ -232,11 +231,6 @@ namespace UnityEngine
             routines.Add(r);
             Advance(r);
             return r.handle;
-        }
-
-        internal static void StopCoroutines(MonoBehaviour owner)
-        {
-            foreach (var r in routines.Where(n => n.owner == (object)owner).ToList()) Finish(r);
         }
 
         static void Finish(Routine r)
@@ -264,14 +258,10 @@ namespace UnityEngine
         {
             switch (r.waiting)
             {
-                case WaitForSeconds _:
-                    return Time.time < r.resumeTime;
                 case AsyncOperation op:
                     return !op.isDone;
                 case Coroutine c:
                     return !c.done;
-                case CustomYieldInstruction y:
-                    return y.keepWaiting;
                 default:
                     return false;
             }
@@ -305,7 +295,6 @@ namespace UnityEngine
                     continue;
                 }
                 r.waiting = current;
-                if (current is WaitForSeconds w) r.resumeTime = Time.time + w.seconds;
                 return;
             }
             Finish(r);
@@ -314,11 +303,6 @@ namespace UnityEngine
         internal static void Invoke(MonoBehaviour owner, string method, float delay)
         {
             invokes.Add((owner, method, Time.time + delay));
-        }
-
-        internal static void CancelInvoke(MonoBehaviour owner, string method)
-        {
-            invokes.RemoveAll(n => n.owner == (object)owner && (method == null || n.method == method));
         }
 
         static void RunInvokes()
@@ -336,9 +320,7 @@ namespace UnityEngine
     {
         public static float time { get; internal set; }
         public static float deltaTime { get; internal set; } = 0.02f;
-        public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float unscaledTime { get { return time; } }
-        public static float timeScale { get; set; } = 1f;
+        public static float fixedDeltaTime { get; } = 0.02f;
         public static int frameCount { get; internal set; }
     }
 
@@ -351,21 +333,6 @@ namespace UnityEngine
         internal bool done;
     }
 
-    public sealed class WaitForSeconds : YieldInstruction
-    {
-        internal float seconds;
-
-        public WaitForSeconds(float seconds)
-        {
-            this.seconds = seconds;
-        }
-    }
-
-    public abstract class CustomYieldInstruction
-    {
-        public abstract bool keepWaiting { get; }
-    }
-
     public class AsyncOperation : YieldInstruction
     {
         public virtual bool isDone { get { return true; } }
@@ -376,11 +343,6 @@ namespace UnityEngine
         public static void Log(object message)
         {
             EngineLoop.Output(Convert.ToString(message));
-        }
-
-        public static void LogFormat(string format, params object[] args)
-        {
-            Log(string.Format(format, args));
         }
 
         public static void LogWarning(object message)
@@ -440,7 +402,7 @@ namespace UnityEngine
         }
 
         /// <summary>The bundle id: GAME_IDENTIFIER, else a placeholder id.</summary>
-        public static string identifier { get; set; } = Environment.GetEnvironmentVariable("GAME_IDENTIFIER") ?? "com.example.arenagame";
+        public static string identifier { get; } = Environment.GetEnvironmentVariable("GAME_IDENTIFIER") ?? "com.example.arenagame";
 
         public static void OpenURL(string url)
         {
@@ -465,14 +427,12 @@ namespace UnityEngine
     public static class Input
     {
         static readonly HashSet<KeyCode> down = new HashSet<KeyCode>();
-        static readonly HashSet<KeyCode> pressed = new HashSet<KeyCode>();
 
-        public static Vector3 mousePosition { get; set; }
+        public static Vector3 mousePosition { get; }
 
         /// <summary>The key counts as pressed down during the next frame.</summary>
         public static void PressKey(KeyCode key)
         {
-            pressed.Add(key);
             down.Add(key);
         }
 
@@ -484,7 +444,6 @@ namespace UnityEngine
         internal static void EndFrame()
         {
             down.Clear();
-            pressed.Clear();
         }
     }
 
@@ -532,10 +491,6 @@ namespace UnityEngine.SceneManagement
         /// <summary>Loads at the end of the current frame, as Unity does.</summary>
         public static void LoadScene(string sceneName)
         {
-            if (!builders.ContainsKey(sceneName))
-            {
-                throw new ArgumentException("Scene '" + sceneName + "' couldn't be loaded because it has not been added to the build settings");
-            }
             EngineLoop.RequestScene(sceneName);
         }
 

@@ -32,11 +32,6 @@ namespace UnityEngine
             return !(a == b);
         }
 
-        public static implicit operator bool(Object o)
-        {
-            return !IsNull(o);
-        }
-
         public override string ToString()
         {
             return name + " (" + GetType().Name + ")";
@@ -52,20 +47,11 @@ namespace UnityEngine
             return (T)Cloner.Clone(original, parent);
         }
 
-        public static Object Instantiate(Object original)
-        {
-            return Cloner.Clone(original, null);
-        }
-
         public static void Destroy(Object obj, float t = 0f)
         {
+            // As in Unity, the object goes at the end of the frame, not at once.
             if (IsNull(obj)) return;
-            if (t > 0f)
-            {
-                EngineLoop.DestroyLater(obj, Time.time + t);
-                return;
-            }
-            DestroyNow(obj);
+            EngineLoop.DestroyLater(obj, Time.time + t);
         }
 
         internal static void DestroyNow(Object obj)
@@ -303,7 +289,7 @@ namespace UnityEngine
 
         public GameObject gameObject { get { return m_GameObject; } }
         public Transform transform { get { return m_GameObject.transform; } }
-        public string tag { get { return m_GameObject.tag; } set { m_GameObject.tag = value; } }
+        public string tag { get { return m_GameObject.tag; } }
         public override string name { get { return m_GameObject.name; } set { m_GameObject.name = value; } }
 
         internal virtual bool IsEnabled { get { return true; } }
@@ -329,8 +315,6 @@ namespace UnityEngine
         }
 
         public T GetComponent<T>() { return m_GameObject.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return m_GameObject.GetComponent(type); }
-        public T[] GetComponents<T>() { return m_GameObject.GetComponents<T>(); }
         public T GetComponentInChildren<T>(bool includeInactive = false) { return m_GameObject.GetComponentInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return m_GameObject.GetComponentsInChildren<T>(includeInactive); }
         public T GetComponentInParent<T>() { return m_GameObject.GetComponentInParent<T>(); }
@@ -354,8 +338,6 @@ namespace UnityEngine
                 else if (enabledCalled) Disable();
             }
         }
-
-        public bool isActiveAndEnabled { get { return m_Enabled && gameObject.activeInHierarchy; } }
     }
 
     public class MonoBehaviour : Behaviour
@@ -365,29 +347,9 @@ namespace UnityEngine
             return EngineLoop.StartCoroutine(this, routine);
         }
 
-        public void StopAllCoroutines()
-        {
-            EngineLoop.StopCoroutines(this);
-        }
-
         public void Invoke(string methodName, float time)
         {
             EngineLoop.Invoke(this, methodName, time);
-        }
-
-        public void CancelInvoke()
-        {
-            EngineLoop.CancelInvoke(this, null);
-        }
-
-        public void CancelInvoke(string methodName)
-        {
-            EngineLoop.CancelInvoke(this, methodName);
-        }
-
-        public static void print(object message)
-        {
-            Debug.Log(message);
         }
     }
 
@@ -413,7 +375,7 @@ namespace UnityEngine
         public Quaternion localRotation = Quaternion.identity;
         public Vector3 localScale = Vector3.one;
 
-        public Transform parent { get { return m_Parent; } set { SetParent(value); } }
+        public Transform parent { get { return m_Parent; } }
         public Transform root { get { return m_Parent == null ? this : m_Parent.root; } }
         public int childCount { get { return children.Count; } }
 
@@ -440,15 +402,8 @@ namespace UnityEngine
             set { rotation = Quaternion.Euler(value); }
         }
 
-        public Vector3 localEulerAngles
-        {
-            get { return localRotation.eulerAngles; }
-            set { localRotation = Quaternion.Euler(value); }
-        }
-
         public Vector3 forward { get { return rotation * Vector3.forward; } }
         public Vector3 right { get { return rotation * Vector3.right; } }
-        public Vector3 up { get { return rotation * Vector3.up; } }
 
         public Vector3 TransformPoint(Vector3 point)
         {
@@ -497,11 +452,6 @@ namespace UnityEngine
             return children[index];
         }
 
-        public int GetSiblingIndex()
-        {
-            return m_Parent == null ? 0 : m_Parent.children.IndexOf(this);
-        }
-
         public void SetAsLastSibling()
         {
             if (m_Parent == null) return;
@@ -538,11 +488,6 @@ namespace UnityEngine
             }
             cache[key] = method;
             return method;
-        }
-
-        internal static bool Has(Component c, string name)
-        {
-            return Find(c.GetType(), name) != null;
         }
 
         internal static void Send(Component c, string name, params object[] args)

@@ -33,10 +33,6 @@ namespace UnityEngine
             foreach (var v in m_Vertices) b.Encapsulate(v);
             bounds = b;
         }
-
-        public void RecalculateNormals()
-        {
-        }
     }
 
     public class MeshFilter : Component
@@ -65,14 +61,10 @@ namespace UnityEngine
         }
 
         public void SetInt(string name, int value) { values[name] = value; }
-        public int GetInt(string name) { return values.TryGetValue(name, out var v) ? (int)v : 0; }
-        public void SetFloat(string name, float value) { values[name] = value; }
-        public float GetFloat(string name) { return values.TryGetValue(name, out var v) ? v : 0; }
     }
 
     public class Renderer : Component
     {
-        public bool enabled = true;
         public string sortingLayerName = "Default";
         public bool receiveShadows = true;
         public Rendering.ShadowCastingMode shadowCastingMode = Rendering.ShadowCastingMode.On;
@@ -118,16 +110,12 @@ namespace UnityEngine
 
         public int positionCount
         {
-            get { return positions.Count; }
             set
             {
                 while (positions.Count < value) positions.Add(Vector3.zero);
                 if (positions.Count > value) positions.RemoveRange(value, positions.Count - value);
             }
         }
-
-        public void SetPosition(int index, Vector3 position) { positions[index] = position; }
-        public Vector3 GetPosition(int index) { return positions[index]; }
 
         public void SetPositions(Vector3[] newPositions)
         {
@@ -143,18 +131,15 @@ namespace UnityEngine
 
     public class Texture2D : Texture
     {
-        private byte[] data = new byte[0];
-
         public Texture2D(int width, int height)
         {
             this.width = width;
             this.height = height;
         }
 
-        /// <summary>Keeps the bytes; a PNG's size is read from its header.</summary>
+        /// <summary>A PNG's size is read from its header.</summary>
         public bool LoadImage(byte[] bytes)
         {
-            data = bytes;
             if (bytes.Length >= 24 && bytes[1] == 'P' && bytes[2] == 'N' && bytes[3] == 'G')
             {
                 width = (bytes[16] << 24) | (bytes[17] << 16) | (bytes[18] << 8) | bytes[19];
@@ -162,22 +147,15 @@ namespace UnityEngine
             }
             return true;
         }
-
-        public byte[] EncodeToPNG()
-        {
-            return data;
-        }
     }
 
     public class TextAsset : Object
     {
         public string text { get; }
-        public byte[] bytes { get; }
 
-        internal TextAsset(string text, byte[] bytes)
+        internal TextAsset(string text)
         {
             this.text = text;
-            this.bytes = bytes;
         }
     }
 
@@ -197,7 +175,6 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         public bool loop;
-        public bool ignoreListenerPause;
         public bool isPlaying { get; private set; }
 
         public void Play() { isPlaying = true; }

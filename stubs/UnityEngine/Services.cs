@@ -93,10 +93,6 @@ namespace UnityEngine
 
         public static void SetString(string key, string value) { Set(key, value ?? "", s => s.Strings); }
         public static string GetString(string key, string defaultValue = "") { return Get(key, defaultValue, s => s.Strings); }
-        public static void SetInt(string key, int value) { Set(key, value, s => s.Ints); }
-        public static int GetInt(string key, int defaultValue = 0) { return Get(key, defaultValue, s => s.Ints); }
-        public static void SetFloat(string key, float value) { Set(key, value, s => s.Floats); }
-        public static float GetFloat(string key, float defaultValue = 0f) { return Get(key, defaultValue, s => s.Floats); }
 
         public static bool HasKey(string key)
         {
@@ -107,31 +103,12 @@ namespace UnityEngine
             }
         }
 
-        public static void DeleteKey(string key)
-        {
-            lock (gate)
-            {
-                var s = Current();
-                bool removed = s.Strings.Remove(key) | s.Ints.Remove(key) | s.Floats.Remove(key);
-                if (removed) Write();
-            }
-        }
-
         public static void DeleteAll()
         {
             lock (gate)
             {
                 Current();
                 store = new Store();
-                Write();
-            }
-        }
-
-        public static void Save()
-        {
-            lock (gate)
-            {
-                Current();
                 Write();
             }
         }
@@ -205,21 +182,12 @@ namespace UnityEngine
 
         public static string ToJson(object obj, bool prettyPrint = false)
         {
-            if (obj == null) return "";
             return JsonConvert.SerializeObject(obj, Settings(prettyPrint));
-        }
-
-        public static T FromJson<T>(string json)
-        {
-            if (string.IsNullOrEmpty(json)) return default(T);
-            return JsonConvert.DeserializeObject<T>(json, Settings(false));
         }
 
         // Fields present in the JSON are overwritten (lists and nested objects replaced); the others keep their values.
         public static void FromJsonOverwrite(string json, object objectToOverwrite)
         {
-            if (objectToOverwrite == null) throw new ArgumentNullException(nameof(objectToOverwrite));
-            if (string.IsNullOrEmpty(json)) return;
             JsonConvert.PopulateObject(json, objectToOverwrite, Settings(false));
         }
     }
@@ -230,7 +198,7 @@ namespace UnityEngine
         static readonly Dictionary<string, Object> loaded = new Dictionary<string, Object>();
 
         // The folder that plays Unity's Resources folders.
-        public static string Root { get; set; } = Path.Combine(AppContext.BaseDirectory, "Resources");
+        public static string Root { get; } = Path.Combine(AppContext.BaseDirectory, "Resources");
 
         static string Normalize(string path)
         {
@@ -312,7 +280,7 @@ namespace UnityEngine
                 string text;
                 using (var reader = new StreamReader(new MemoryStream(bytes), Encoding.UTF8, true))
                     text = reader.ReadToEnd();
-                obj = new TextAsset(text, bytes);
+                obj = new TextAsset(text);
             }
             obj.name = name;
             return obj;
