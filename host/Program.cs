@@ -1,7 +1,6 @@
 // The engine's part at run time: loads Boot, runs frames at a fixed step, and plays the player's touches
 // from standard input, one command a line. After each frame it prints the UI texts, input fields and
-// home skin that changed;
-// logs, scene loads, opened URLs and vibrations print as they happen.
+// home skin that changed; logs, scene loads, opened URLs and vibrations print as they happen.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
