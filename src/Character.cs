@@ -117,10 +117,6 @@ public class Character : MonoBehaviour
     private Vector3 ClampToGround(Vector3 position)
     {
         var manager = Singleton<CombatManager>.Instance;
-        if (manager == null || manager.groundMesh == null)
-        {
-            return position;
-        }
         Transform ground = manager.groundMesh.transform;
         Bounds bounds = manager.groundMesh.mesh.bounds;
         Vector3 a = Vector3.Scale(bounds.min, ground.lossyScale) + ground.position;
@@ -434,10 +430,6 @@ public class Character : MonoBehaviour
     private float GroundPercent(Mesh mesh)
     {
         var manager = Singleton<CombatManager>.Instance;
-        if (manager == null || manager.groundArea <= 0)
-        {
-            return 0;
-        }
         // Halved like the ground's area in CombatManager.
         return Utility.ComputeMeshArea(mesh, areaObject.transform.lossyScale) / 2f / manager.groundArea * 100f;
     }
@@ -509,26 +501,7 @@ public class Character : MonoBehaviour
     /// </summary>
     public TrailInfo SearchTarget()
     {
-        Vector3 position = transform.position;
-        int count = Physics.OverlapSphereNonAlloc(position, SearchEnemyDistance, searchBuffer, TrailMask, QueryTriggerInteraction.Collide);
-        TrailInfo result = null;
-        float best = float.MaxValue;
-        for (int i = 0; i < count; i++)
-        {
-            var owner = LiveTrailOwner(searchBuffer[i]);
-            if (owner == null || owner == this)
-            {
-                continue;
-            }
-            var coll = (SphereCollider)searchBuffer[i];
-            float dis = (coll.center - position).magnitude;
-            if (dis < SearchEnemyDistance && dis < best)
-            {
-                best = dis;
-                result = new TrailInfo(owner, coll, coll.center);
-            }
-        }
-        return result;
+        return NearestTrail(SearchEnemyDistance, (owner, coll) => owner != this);
     }
 
     /// <summary>
@@ -537,26 +510,26 @@ public class Character : MonoBehaviour
     /// </summary>
     public TrailInfo SearchTrailInForward(float range, float distance)
     {
+        return NearestTrail(distance, (owner, coll) => !(owner == this && IsJustLaid(coll))
+            && Vector3.Angle(transform.forward, coll.center - transform.position) < range * 0.5f);
+    }
+
+    private TrailInfo NearestTrail(float distance, Func<Character, SphereCollider, bool> accept)
+    {
         Vector3 position = transform.position;
-        Vector3 forward = transform.forward;
         int count = Physics.OverlapSphereNonAlloc(position, distance, searchBuffer, TrailMask, QueryTriggerInteraction.Collide);
         TrailInfo result = null;
         float best = float.MaxValue;
         for (int i = 0; i < count; i++)
         {
             var owner = LiveTrailOwner(searchBuffer[i]);
-            if (owner == null)
+            var coll = searchBuffer[i] as SphereCollider;
+            if (owner == null || !accept(owner, coll))
             {
                 continue;
             }
-            var coll = (SphereCollider)searchBuffer[i];
-            if (owner == this && IsJustLaid(coll))
-            {
-                continue;
-            }
-            Vector3 toPoint = coll.center - position;
-            float dis = toPoint.magnitude;
-            if (dis < distance && dis < best && Vector3.Angle(forward, toPoint) < range * 0.5f)
+            float dis = (coll.center - position).magnitude;
+            if (dis < distance && dis < best)
             {
                 best = dis;
                 result = new TrailInfo(owner, coll, coll.center);
@@ -618,15 +591,10 @@ public class Character : MonoBehaviour
     }
 
     /// <summary>
-    /// A copy of the match's characters, empty outside a match.
+    /// A copy of the match's characters.
     /// </summary>
     private static List<Character> AllCharacters()
     {
-        var manager = Singleton<CombatManager>.Instance;
-        if (manager == null || manager.combat == null)
-        {
-            return new List<Character>();
-        }
-        return manager.combat.Characters.ToList();
+        return Singleton<CombatManager>.Instance.combat.Characters.ToList();
     }
 }
