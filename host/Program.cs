@@ -1,10 +1,14 @@
-// The engine's part at run time: loads Boot, runs frames at a fixed step, and plays the player's touches
-// from standard input, one command a line. After each frame it prints the UI texts, input fields and
-// home skin that changed; logs, scene loads, opened URLs and vibrations print as they happen.
+// The engine's part at run time: loads Boot, runs frames at a fixed step in real time, and plays the
+// player's touches from standard input, one command a line. After each frame it prints the UI texts, input
+// fields, home skin, camera target, music, listener pause and banner textures that changed; logs, scene
+// loads, opened URLs, ads and vibrations print as they happen.
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Globalization;
 using System.Linq;
+using System.Threading;
+using Cinemachine;
 using UnityEngine;
 using UnityEngine.Advertisements;
 using UnityEngine.UI;
@@ -100,6 +104,7 @@ public static class Program
         int frames = Math.Max(1, (int)Math.Round(seconds / Frame));
         for (int i = 0; i < frames; i++)
         {
+            long start = Stopwatch.GetTimestamp();
             if (held.HasValue)
             {
                 var joystick = UnityEngine.Object.FindObjectOfType<ETCJoystick>();
@@ -107,6 +112,9 @@ public static class Program
             }
             EngineLoop.Step(Frame);
             Report();
+            // A frame lasts at least its time on the wall clock, so downloads and DateTime.Now keep pace.
+            var left = TimeSpan.FromSeconds(Frame) - Stopwatch.GetElapsedTime(start);
+            if (left > TimeSpan.Zero) Thread.Sleep(left);
         }
     }
 
@@ -129,6 +137,19 @@ public static class Program
             {
                 if (renderer.sharedMaterial != null) texts[Path(renderer.transform) + " material"] = renderer.sharedMaterial.name;
             }
+        }
+        foreach (var camera in UnityEngine.Object.FindObjectsOfType<CinemachineVirtualCamera>())
+        {
+            if (camera.Follow != null) texts[Path(camera.transform) + " follow"] = camera.Follow.name;
+        }
+        foreach (var source in UnityEngine.Object.FindObjectsOfType<AudioSource>())
+        {
+            texts.TryAdd(Path(source.transform) + " playing", source.isPlaying.ToString());
+        }
+        texts["AudioListener.pause"] = AudioListener.pause.ToString();
+        foreach (var image in UnityEngine.Object.FindObjectsOfType<RawImage>())
+        {
+            if (image.texture != null) texts[Path(image.transform) + " texture"] = image.texture.width + "x" + image.texture.height;
         }
         return texts;
     }

@@ -1,5 +1,5 @@
 // Stand-in for Unity Ads (UnityEngine.Advertisements): written from this project's callers, not the real code.
-// Not an ad service: Initialize makes the host's Placements ready a frame later, Show "plays" for one frame,
+// Not an ad service: Initialize makes the host's Placements ready a frame later, Show logs the placement and "plays" for one frame,
 // and Offline keeps every placement unready (the no-network branches).
 using System;
 using System.Collections.Generic;
@@ -88,6 +88,7 @@ namespace UnityEngine.Advertisements
                 Notify(l => l.OnUnityAdsDidFinish(placementId, ShowResult.Failed));
                 return;
             }
+            Debug.Log("Ad shown: " + placementId);
             Notify(l => l.OnUnityAdsDidStart(placementId));
             EngineLoop.NextFrame(() => Notify(l => l.OnUnityAdsDidFinish(placementId, ShowResult.Finished)));
         }
