@@ -207,4 +207,30 @@ public class AITests : GameTest
         Assert.Equal(0, enemy.CurrentAngle);
         Assert.Empty(EngineLoop.Errors);
     }
+
+    [Fact]
+    public void TreeOpponentsLeaveHomeAndComeBackWithMoreLand()
+    {
+        Environment.SetEnvironmentVariable("GAME_OPPONENT_AI", "tree");
+        Scenes.Register();
+        try
+        {
+            Match(false);
+            var enemies = Singleton<CombatManager>.Instance.combat.Characters.OfType<EnemyController>().ToList();
+            Assert.All(enemies, n => Assert.Null(n.GetComponent<Animator>()));
+            float home = enemy.Score;
+            foreach (var c in enemies)
+            {
+                c.enabled = true;
+            }
+            Run(10f);
+            Assert.Contains(enemies, n => n.Score > home * 1.5f && !n.CurrentIsOutside);
+            Assert.Empty(EngineLoop.Errors);
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("GAME_OPPONENT_AI", null);
+            Scenes.Register();
+        }
+    }
 }

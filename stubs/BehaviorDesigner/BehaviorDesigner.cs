@@ -1,13 +1,33 @@
-// Stand-in for Opsive's Behavior Designer runtime (shared variables, Task, Action, Conditional, the task attributes,
-// MovementUtility): written from this project's callers, not the real code. No tree is run here: a test or host
-// binds a task to an object by setting its Owner and calls OnAwake, OnStart, OnUpdate ... itself.
+// Stand-in for Opsive's Behavior Designer runtime (shared variables, Task, Action, Conditional, Sequence, Selector,
+// BehaviorTree with its tree asset, the task attributes, MovementUtility): written from this project's callers, not
+// the real code. A BehaviorTree runs its own copy of the asset's tasks, one tick of the root a frame.
 using System;
+using System.Collections.Generic;
+using System.Reflection;
+using BehaviorDesigner.Runtime.Tasks;
 using UnityEngine;
 
 namespace BehaviorDesigner.Runtime
 {
     [Serializable]
-    public abstract class SharedVariable<T>
+    public abstract class SharedVariable
+    {
+        [SerializeField] private string mName;
+
+        // The tree variable that a task's field is bound to; empty for a value of the task's own.
+        public string Name
+        {
+            get { return mName; }
+            set { mName = value; }
+        }
+
+        public abstract object GetValue();
+
+        public abstract void SetValue(object value);
+    }
+
+    [Serializable]
+    public abstract class SharedVariable<T> : SharedVariable
     {
         [SerializeField] private T mValue;
 
@@ -15,6 +35,16 @@ namespace BehaviorDesigner.Runtime
         {
             get { return mValue; }
             set { mValue = value; }
+        }
+
+        public override object GetValue()
+        {
+            return mValue;
+        }
+
+        public override void SetValue(object value)
+        {
+            mValue = (T)value;
         }
 
         public override string ToString()
@@ -45,8 +75,69 @@ namespace BehaviorDesigner.Runtime
     {
     }
 
+    /// <summary>The tree asset, as the editor saves it: built once by the host and shared by any number of BehaviorTrees.</summary>
+    public class ExternalBehavior : ScriptableObject
+    {
+        public Task RootTask;
+    }
+
+    /// <summary>Runs its own copy of the asset's tasks: each frame it ticks the root, and starts it again once it ends.</summary>
     public class BehaviorTree : Behavior
     {
+        public ExternalBehavior ExternalBehavior;
+
+        private Task root;
+        private readonly Dictionary<string, SharedVariable> variables = new Dictionary<string, SharedVariable>();
+        private readonly List<(Task task, FieldInfo field, SharedVariable variable)> bindings = new List<(Task, FieldInfo, SharedVariable)>();
+
+        private void Update()
+        {
+            if (root == null)
+            {
+                if (ExternalBehavior == null || ExternalBehavior.RootTask == null) return;
+                var tasks = new List<Task>();
+                root = Copy(ExternalBehavior.RootTask, tasks);
+                foreach (var task in tasks) task.OnAwake();
+            }
+            root.Run();
+        }
+
+        // The task's serialized fields are copied; a shared field with a Name is bound to the tree variable of that name.
+        private Task Copy(Task original, List<Task> tasks)
+        {
+            var copy = (Task)Activator.CreateInstance(original.GetType());
+            Cloner.CopyFields(original, copy, new Dictionary<UnityEngine.Object, UnityEngine.Object>());
+            copy.Owner = this;
+            tasks.Add(copy);
+            foreach (var field in copy.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
+            {
+                if (field.GetValue(copy) is SharedVariable shared && !string.IsNullOrEmpty(shared.Name))
+                {
+                    if (!variables.TryGetValue(shared.Name, out var variable))
+                    {
+                        variables[shared.Name] = variable = shared;
+                    }
+                    field.SetValue(copy, variable);
+                    bindings.Add((copy, field, variable));
+                }
+            }
+            if (copy is ParentTask parent)
+            {
+                parent.Children = parent.Children.ConvertAll(n => Copy(n, tasks));
+            }
+            return copy;
+        }
+
+        // A task that set a bound field to a new variable hands its value to the tree variable, and the field is bound again.
+        internal void Sync(Task task)
+        {
+            foreach (var (bound, field, variable) in bindings)
+            {
+                if (bound != task || field.GetValue(task) is not SharedVariable value || value == variable) continue;
+                variable.SetValue(value.GetValue());
+                field.SetValue(task, variable);
+            }
+        }
     }
 }
 
@@ -62,8 +153,34 @@ namespace BehaviorDesigner.Runtime.Tasks
 
     public abstract class Task
     {
+        private bool running;
+
+        // As the editor stores a task when it is added: with the defaults of its OnReset.
+        protected Task()
+        {
+            OnReset();
+        }
+
         // The component the task runs for; gameObject and transform are its.
         public Behavior Owner { get; set; }
+
+        // One tick: OnStart when the task is entered, OnUpdate, and OnEnd once it no longer runs.
+        internal TaskStatus Run()
+        {
+            if (!running)
+            {
+                running = true;
+                OnStart();
+            }
+            var status = OnUpdate();
+            if (status != TaskStatus.Running)
+            {
+                running = false;
+                OnEnd();
+            }
+            (Owner as BehaviorTree)?.Sync(this);
+            return status;
+        }
 
         public GameObject gameObject
         {
@@ -116,6 +233,47 @@ namespace BehaviorDesigner.Runtime.Tasks
 
     public abstract class Conditional : Task
     {
+    }
+
+    /// <summary>A composite: it runs its children in order, from the first each time it is entered.</summary>
+    public abstract class ParentTask : Task
+    {
+        public List<Task> Children = new List<Task>();
+        private int current;
+
+        public override void OnStart()
+        {
+            current = 0;
+        }
+
+        // Runs the children on from the current one while each ends with passOn; a running child is ticked again next frame.
+        protected TaskStatus RunChildren(TaskStatus passOn)
+        {
+            for (; current < Children.Count; current++)
+            {
+                var status = Children[current].Run();
+                if (status != passOn) return status;
+            }
+            return passOn;
+        }
+    }
+
+    /// <summary>Stops at the first child that fails; succeeds when all succeed.</summary>
+    public class Sequence : ParentTask
+    {
+        public override TaskStatus OnUpdate()
+        {
+            return RunChildren(TaskStatus.Success);
+        }
+    }
+
+    /// <summary>Stops at the first child that succeeds; fails when all fail.</summary>
+    public class Selector : ParentTask
+    {
+        public override TaskStatus OnUpdate()
+        {
+            return RunChildren(TaskStatus.Failure);
+        }
     }
 
     [AttributeUsage(AttributeTargets.Class)]
