@@ -223,4 +223,20 @@ public class MatchTests : GameTest
         Assert.Same(r[1].transform, cam.Follow);
         Assert.Same(p.transform, old.Follow);
     }
+
+    [Fact]
+    public void AfterASelfKillTheCameraFollowsALivingRival()
+    {
+        Boot();
+        StartMatch();
+        var cam = UnityEngine.Object.FindObjectOfType<CinemachineVirtualCamera>();
+        var p = Player;
+        Run(1.5f);
+        p.transform.rotation = Quaternion.Euler(0, 180, 0);
+        Run(4f);
+        Assert.True(p.IsDeath);
+        var c = cam.Follow.GetComponent<Character>();
+        Assert.NotSame(p, c);
+        Assert.False(c.IsDeath);
+    }
 }

@@ -87,7 +87,8 @@ namespace UnityEngine
 
         public static Object FindObjectOfType(Type type)
         {
-            foreach (var go in EngineLoop.SceneObjects())
+            // The engine gives each object made at run time a lower id than the last and searches by id, so the newest comes first.
+            foreach (var go in EngineLoop.SceneObjects().Reverse())
             {
                 if (!go.activeInHierarchy) continue;
                 if (type == typeof(GameObject)) return go;
