@@ -39,6 +39,8 @@ public class AutoType
             {
                 return Convert.ToBoolean(body.defaultValue);
             }
+            var defaultStr = Convert.ToString(body.defaultValue).ToLower();
+            return defaultStr.Equals("true") || defaultStr.Equals("1");
         }
 
         if (body.json.IsBoolean)
@@ -110,10 +112,7 @@ public class AutoType
             {
                 return 0;
             }
-            if (body.defaultValue is long)
-            {
-                return Convert.ToInt64(body.defaultValue);
-            }
+            return Convert.ToInt64(body.defaultValue);
         }
 
         // A JSON long is not IsInt, so it is read from its text below.
@@ -144,10 +143,7 @@ public class AutoType
             {
                 return 0;
             }
-            if (body.defaultValue is double)
-            {
-                return Convert.ToDouble(body.defaultValue);
-            }
+            return Convert.ToDouble(body.defaultValue);
         }
 
         if (body.json.IsInt)
@@ -209,10 +205,7 @@ public class AutoType
             {
                 return 0;
             }
-            if (body.defaultValue is double)
-            {
-                return Convert.ToDecimal(body.defaultValue);
-            }
+            return Convert.ToDecimal(body.defaultValue);
         }
 
         if (body.json.IsInt)
@@ -241,15 +234,17 @@ public class AutoType
             {
                 return DateTime.MinValue;
             }
+            // A number is a timestamp in seconds since 1970.
             if (body.defaultValue is double)
             {
-                return Convert.ToDateTime(body.defaultValue);
+                return Convert.ToInt64(body.defaultValue).GetTime();
             }
+            return Convert.ToDateTime(body.defaultValue);
         }
 
         if (body.json.IsInt)
         {
-            return Convert.ToDateTime(body.json);
+            return ((long)(int)body.json).GetTime();
         }
 
         var tmp = body.json.ToString();

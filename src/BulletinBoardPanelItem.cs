@@ -13,10 +13,11 @@ public class BulletinBoardPanelItem : MonoBehaviour
 	public void Show(string msg)
 	{
 		infoText.text = msg;
+		// A reused item drops the hide still pending or fading from its earlier message.
+		CancelInvoke("Hide");
+		infoText.DOKill();
 		infoText.DOFade(1, 0.5f);
 		gameObject.SetActive(true);
-		// Every Show call schedules its own Hide, so showing the item again before then does not
-		// delay that hide.
 		Invoke("Hide", 5);
 	}
 

@@ -15,7 +15,7 @@ public class CharacterCanBackHome : CharacterConditionalBase
   {
     if (character.GetBackPosition(out var pos))
     {
-      GoBackPosition = pos;
+      GoBackPosition.Value = pos;
       return TaskStatus.Success;
     }
     return TaskStatus.Failure;

@@ -48,7 +48,7 @@ public class CharacterGoBackHome : CharacterActionBase
     nextUpdatePositionTime = Time.time + UpdateBackPositionIntervalTime.Value;
     if (character.GetBackPosition(out Vector3 pos))
     {
-      SharedGoBackHomePosition = pos;
+      SharedGoBackHomePosition.Value = pos;
       return true;
     }
     return false;

@@ -63,12 +63,12 @@ public class CharacterSkinTable : DataProvider
 
     public UnityEngine.Material GetSkinMaterial(string name)
     {
-        // Searches only the first mode's materials. First throws when no name matches.
-        return Modes.First().skinMaterials.First(n => n.name == name);
+        // Searches every mode's materials. First throws when no name matches.
+        return Modes.SelectMany(n => n.skinMaterials).First(n => n.name == name);
     }
     public UnityEngine.Material GetFaceMaterial(string name)
     {
-        return Modes.First().faceMaterials.First(n => n.name == name);
+        return Modes.SelectMany(n => n.faceMaterials).First(n => n.name == name);
     }
 }
 

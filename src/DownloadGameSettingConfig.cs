@@ -32,8 +32,8 @@ public class DownloadGameSettingConfig : MonoBehaviour
         {
             yield return www.SendWebRequest();
 
-            // Only connection-level failures take this branch.
-            if (www.isNetworkError)
+            // Connection failures and HTTP error statuses take this branch.
+            if (www.isNetworkError || www.isHttpError)
             {
                 UnityEngine.Debug.Log("取服务端配置失败:" + www.error);
             }

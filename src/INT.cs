@@ -99,8 +99,8 @@ public struct INT : System.IEquatable<INT>
         {
             INT newValue = new INT(biger.number - smaller.number, biger.unit);
             // Borrows down a unit when the difference drops below 1. Example: 1.2K - 1K = 0.2K,
-            // stored as 200 with unit 0.
-            while (newValue.number > 0 && newValue.number < 1 && newValue.unit > 0)
+            // stored as 200 with unit 0; a zero difference comes down to unit 0.
+            while (newValue.number >= 0 && newValue.number < 1 && newValue.unit > 0)
             {
                 newValue.number *= 1000;
                 --newValue.unit;

@@ -53,8 +53,8 @@ public class PoolerManager : Manager<PoolerManager>
         pooler = gameObject.AddComponent<MMSimpleObjectPooler>();
         pooler.PoolSize = 0;
         pooler.GameObjectToPool = Resources.Load(path) as GameObject;
-        // On a missing resource the pooler stays on the object unregistered, so the next request
-        // for this path retries the load.
+        // On a missing resource the pooler stays on the object unregistered, so the request gets
+        // null and the next request for this path retries the load.
         if (pooler.GameObjectToPool == null)
         {
             Debug.LogErrorFormat("回收池初始化错误,没找到路径为:{0}的资源", path);
@@ -73,6 +73,6 @@ public class PoolerManager : Manager<PoolerManager>
             PoolPath(path, name);
         }
 
-        return stringDic[path].GetPooledGameObject();
+        return stringDic.TryGetValue(path, out var pooler) ? pooler.GetPooledGameObject() : null;
     }
 }

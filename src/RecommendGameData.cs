@@ -41,9 +41,8 @@ public class DownloadRecommedGameConfig : MonoBehaviour
         {
             yield return www.SendWebRequest();
 
-            // Only transport failures are caught here; an HTTP error body still goes to the parser
-            // below.
-            if (www.isNetworkError)
+            // Transport failures and HTTP error statuses are caught here.
+            if (www.isNetworkError || www.isHttpError)
             {
                 Debug.Log("取服务端配置失败:" + www.error);
             }

@@ -148,9 +148,11 @@ public class AITests : GameTest
 
         Lay(enemy, home + new Vector3(side * 2, 0, 6), Vector3.forward, 3);
         Place(enemy, home);
-        var selfTrail = Task<CharacterWillColideSelfTril>(enemy);
+        // The tree's shared variable takes the position.
+        var selfPosition = new SharedVector3();
+        var selfTrail = Task<CharacterWillColideSelfTril>(enemy, n => n.returnedPosition = selfPosition);
         Assert.Equal(TaskStatus.Success, selfTrail.OnUpdate());
-        Assert.Contains(selfTrail.returnedPosition.Value, enemy.TrailColls.Select(n => n.center));
+        Assert.Contains(selfPosition.Value, enemy.TrailColls.Select(n => n.center));
         // Its own trail is nearer, yet the sight check takes the rival's.
         Assert.Equal(TaskStatus.Success, Task<CharacterCanSeeTrail>(enemy).OnUpdate());
         Assert.Same(rival, enemy.CurrentTargetTrail.Owner);
@@ -160,7 +162,7 @@ public class AITests : GameTest
         Assert.Equal(side, Math.Sign(enemy.transform.forward.x));
 
         enemy.transform.rotation = Quaternion.identity;
-        var dodge = Task<CharacterDodgeSelfTril>(enemy, n => n.SelfTirlPosition = selfTrail.returnedPosition);
+        var dodge = Task<CharacterDodgeSelfTril>(enemy, n => n.SelfTirlPosition = selfPosition);
         Assert.Equal(-side, Math.Sign(enemy.CurrentAngle));
         Assert.Equal(TaskStatus.Running, dodge.OnUpdate());
         Assert.Equal(-side, Math.Sign(enemy.transform.forward.x));
@@ -181,12 +183,15 @@ public class AITests : GameTest
         Place(enemy, home + new Vector3(10, 0, 0));
         Assert.Equal(TaskStatus.Failure, Task<CharacterIsInHome>(enemy).OnUpdate());
 
-        var canBack = Task<CharacterCanBackHome>(enemy);
+        // Both tasks write the tree's shared variable.
+        var backPosition = new SharedVector3();
+        var canBack = Task<CharacterCanBackHome>(enemy, n => n.GoBackPosition = backPosition);
         Assert.Equal(TaskStatus.Success, canBack.OnUpdate());
-        Assert.True(Vector3.Distance(home + new Vector3(6, 0, 0), canBack.GoBackPosition.Value) < 0.01f);
-        var goBack = Task<CharacterGoBackHome>(enemy);
+        Assert.True(Vector3.Distance(home + new Vector3(6, 0, 0), backPosition.Value) < 0.01f);
+        backPosition.Value = Vector3.zero;
+        var goBack = Task<CharacterGoBackHome>(enemy, n => n.SharedGoBackHomePosition = backPosition);
         Assert.Equal(TaskStatus.Running, goBack.OnUpdate());
-        Assert.Equal(canBack.GoBackPosition.Value, goBack.SharedGoBackHomePosition.Value);
+        Assert.True(Vector3.Distance(home + new Vector3(6, 0, 0), backPosition.Value) < 0.01f);
         Assert.True(enemy.transform.forward.x < 0);
 
         var random = Task<CharacterRandomAngle>(enemy);
@@ -194,8 +199,21 @@ public class AITests : GameTest
         Assert.All(angles, n => Assert.InRange(n, -45f, 45f));
         Assert.True(angles.Distinct().Count() > 10);
 
-        var wander = Task<CharacterWander>(enemy);
-        Assert.InRange(enemy.CurrentAngle, -30f, 30f);
+        var wanderAngle = new SharedFloat();
+        var wander = Task<CharacterWander>(enemy, n => { n.characterCurrentAngle = wanderAngle; n.minChangeAngleTime = n.maxChangeAngleTime = 0.5f; });
+        float first = enemy.CurrentAngle;
+        Assert.InRange(first, -30f, 30f);
+        Assert.Equal(TaskStatus.Running, wander.OnUpdate());
+        Assert.Equal(first, wanderAngle.Value);
+        // The heading changes on its schedule, by half a drawn angle.
+        for (int i = 0; i < 30; i++)
+        {
+            EngineLoop.Step();
+            wander.OnUpdate();
+        }
+        Assert.NotEqual(first, enemy.CurrentAngle);
+        Assert.InRange(enemy.CurrentAngle, -15f, 15f);
+        Assert.Equal(enemy.CurrentAngle, wanderAngle.Value);
         var turn = Task<CharacterTurnAngle>(enemy);
         Assert.Equal(TaskStatus.Running, wander.OnUpdate());
         Assert.Equal(TaskStatus.Running, turn.OnUpdate());
@@ -223,7 +241,10 @@ public class AITests : GameTest
             {
                 c.enabled = true;
             }
-            Run(10f);
+            for (int i = 0; i < 20 && !enemies.Any(n => n.Score > home * 1.5f && !n.CurrentIsOutside); i++)
+            {
+                Run(0.5f);
+            }
             Assert.Contains(enemies, n => n.Score > home * 1.5f && !n.CurrentIsOutside);
             Assert.Empty(EngineLoop.Errors);
         }

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.Advertisements;
 using UnityEngine.SceneManagement;
@@ -99,6 +101,24 @@ public class HomeTests : GameTest
         DataStore.instance.UnInitialize();
         Boot();
         Assert.Equal(worn, Worn("Body").name == skin.SkinName);
+    }
+
+    [Fact]
+    public void ASkinOfASecondModeIsPutOn()
+    {
+        var table = DataStore.instance.DataProvider<CharacterSkinTable>();
+        var modes = (List<CharacterSkinTableItem>)typeof(CharacterSkinTable).GetField("Modes", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(table);
+        modes.Add(new CharacterSkinTableItem { Name = "Cat", SkinMaterials = new[] { "Materials/Faces/Face01" }, FaceMaterials = new[] { "Materials/Skins/Skin01" } });
+        var skin = table.GetRandomSkin();
+        while (skin.SkinName != "Face01")
+        {
+            skin = table.GetRandomSkin();
+        }
+        skin.InvalidTime = DateTime.Now.AddMinutes(30);
+        User.SetSkin(skin);
+        Boot();
+        Assert.Equal("Face01", Worn("Body").name);
+        Assert.Equal("Skin01", Worn("Face").name);
     }
 
     [Fact]

@@ -53,6 +53,16 @@ public class ToolTests : GameTest
         Assert.Equal(3.5f, (float)d.Get("f"));
         Assert.Equal(4, (int)d.Get("f", 4));
         Assert.Equal(9, (int)d.Get("missing", 9));
+        // A missing value takes a default of another type.
+        Assert.True((bool)d.Get("missing", 1));
+        Assert.Equal(5L, (long)d.Get("missing", 5));
+        Assert.Equal(2.0, (double)d.Get("missing", 2));
+        Assert.Equal(1.5m, (decimal)d.Get("missing", 1.5m));
+        var time = new DateTime(2020, 5, 6, 7, 8, 9);
+        Assert.Equal(time, (DateTime)d.Get("missing", time));
+        // Numbers are timestamps in seconds.
+        Assert.Equal(new DateTime(1970, 1, 1, 0, 1, 0), (DateTime)d.Get("missing", 60.0));
+        Assert.Equal(new DateTime(1970, 1, 1, 0, 0, 7), (DateTime)d.Get("i"));
         Assert.Equal("", (string)d.Get("n"));
         Assert.Equal("1.50K", ((INT)d.Get("p")).ToString());
         Assert.Equal(new Vector3(1, 2, 0), d.GetVector3("v"));

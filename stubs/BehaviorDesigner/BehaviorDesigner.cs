@@ -88,7 +88,6 @@ namespace BehaviorDesigner.Runtime
 
         private Task root;
         private readonly Dictionary<string, SharedVariable> variables = new Dictionary<string, SharedVariable>();
-        private readonly List<(Task task, FieldInfo field, SharedVariable variable)> bindings = new List<(Task, FieldInfo, SharedVariable)>();
 
         private void Update()
         {
@@ -118,7 +117,6 @@ namespace BehaviorDesigner.Runtime
                         variables[shared.Name] = variable = shared;
                     }
                     field.SetValue(copy, variable);
-                    bindings.Add((copy, field, variable));
                 }
             }
             if (copy is ParentTask parent)
@@ -126,17 +124,6 @@ namespace BehaviorDesigner.Runtime
                 parent.Children = parent.Children.ConvertAll(n => Copy(n, tasks));
             }
             return copy;
-        }
-
-        // A task that set a bound field to a new variable hands its value to the tree variable, and the field is bound again.
-        internal void Sync(Task task)
-        {
-            foreach (var (bound, field, variable) in bindings)
-            {
-                if (bound != task || field.GetValue(task) is not SharedVariable value || value == variable) continue;
-                variable.SetValue(value.GetValue());
-                field.SetValue(task, variable);
-            }
         }
     }
 }
@@ -155,10 +142,18 @@ namespace BehaviorDesigner.Runtime.Tasks
     {
         private bool running;
 
-        // As the editor stores a task when it is added: with the defaults of its OnReset.
+        // As the editor stores a task when it is added: with the defaults of its OnReset, and a variable of its own in each
+        // shared field that OnReset leaves empty.
         protected Task()
         {
             OnReset();
+            foreach (var field in GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
+            {
+                if (typeof(SharedVariable).IsAssignableFrom(field.FieldType) && field.GetValue(this) == null)
+                {
+                    field.SetValue(this, Activator.CreateInstance(field.FieldType));
+                }
+            }
         }
 
         // The component the task runs for; gameObject and transform are its.
@@ -178,7 +173,6 @@ namespace BehaviorDesigner.Runtime.Tasks
                 running = false;
                 OnEnd();
             }
-            (Owner as BehaviorTree)?.Sync(this);
             return status;
         }
 

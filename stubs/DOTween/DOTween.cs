@@ -1,5 +1,5 @@
 // Stand-in for Demigiant's DOTween (DG.Tweening: DOTween.To, Sequence, SetEase, SetLoops, OnUpdate, OnComplete,
-// DOFade, DOLocalMoveX): written from this project's callers, not the real code. Tweens advance on
+// DOFade, DOLocalMoveX, DOKill): written from this project's callers, not the real code. Tweens advance on
 // UnityEngine.EngineLoop.Tick as frames pass; one bound to a destroyed target is dropped without callbacks.
 using System;
 using System.Collections.Generic;
@@ -256,6 +256,15 @@ namespace DG.Tweening
             return tween;
         }
 
+        // Stops the tweens bound to the target, without their callbacks.
+        internal static void Kill(UnityEngine.Object target)
+        {
+            foreach (var tween in live)
+            {
+                if (tween.hasTarget && tween.target == target) tween.active = false;
+            }
+        }
+
         private static void Update(float dt)
         {
             foreach (var tween in live.ToArray())
@@ -322,6 +331,11 @@ namespace DG.Tweening
                 c.a = a;
                 target.color = c;
             }, endValue, duration);
+        }
+
+        public static void DOKill(this Component target)
+        {
+            DOTween.Kill(target);
         }
 
         public static Tweener DOLocalMoveX(this Transform target, float endValue, float duration)

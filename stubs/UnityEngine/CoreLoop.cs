@@ -305,6 +305,11 @@ namespace UnityEngine
             invokes.Add((owner, method, Time.time + delay));
         }
 
+        internal static void CancelInvoke(MonoBehaviour owner, string method)
+        {
+            invokes.RemoveAll(n => n.owner == owner && n.method == method);
+        }
+
         static void RunInvokes()
         {
             foreach (var item in invokes.Where(n => n.time <= Time.time + 1e-5f).ToList())

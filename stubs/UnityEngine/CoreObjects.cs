@@ -352,6 +352,11 @@ namespace UnityEngine
         {
             EngineLoop.Invoke(this, methodName, time);
         }
+
+        public void CancelInvoke(string methodName)
+        {
+            EngineLoop.CancelInvoke(this, methodName);
+        }
     }
 
     public class ScriptableObject : Object

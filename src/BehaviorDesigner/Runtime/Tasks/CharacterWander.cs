@@ -41,10 +41,11 @@ namespace BehaviorDesigner.Runtime.Tasks
 
         public override TaskStatus OnUpdate()
         {
+            SetRandomAngle(false);
             // The heading is pushed every frame, because this task is where the steering gets
             // applied.
             SetAngle(character.CurrentAngle);
-            characterCurrentAngle = character.CurrentAngle;
+            characterCurrentAngle.Value = character.CurrentAngle;
 
             // Failure rather than Success marks the end of the wander time, so the parent
             // composite must treat failure as the exit.

@@ -76,7 +76,7 @@ namespace BehaviorDesigner.Runtime.Tasks
 
                 if(resultInfo != null)
                 {
-                    returnedPosition = resultInfo.Position;
+                    returnedPosition.Value = resultInfo.Position;
 
                     Debug.Log(string.Format("{0}即将碰到自己的拖尾,角度{1}", character.NickName, angle));
 
