@@ -67,21 +67,21 @@ public class BulletinBoardPanel : MonoBehaviour, IEvent
 
     private void HandledOnShowBulletinBoardMsg(string msg)
     {
-        BulletinBoardPanelItem temp;
+        BulletinBoardPanelItem item;
         // A hidden item is used first; when all are showing, the last item is overwritten.
         if(Items.Any(n => !n.gameObject.activeSelf))
         {
-            temp = Items.First(n => !n.gameObject.activeSelf);
+            item = Items.First(n => !n.gameObject.activeSelf);
         }else
         {
-            temp = Items.Last();
+            item = Items.Last();
         }
         
-        temp.transform.SetParent(this.transform);
-        temp.transform.localRotation = Quaternion.identity;
-        temp.transform.localScale = Vector3.one;
-        temp.Show(msg);
+        item.transform.SetParent(this.transform);
+        item.transform.localRotation = Quaternion.identity;
+        item.transform.localScale = Vector3.one;
+        item.Show(msg);
         // Moving the item to last sibling puts the newest line at the end of the layout.
-        temp.transform.SetAsLastSibling();
+        item.transform.SetAsLastSibling();
     }
 }

@@ -21,9 +21,9 @@ public abstract class CharacterActionBase : Action
     // Pushes the aim point moveRadius further along the same direction to steady the heading.
     Vector3 offset = (targetPos - character.transform.position).normalized * moveRadius;
     targetPos = targetPos + offset;
-    var leta = targetPos - character.transform.position;
-    leta.y = 0;
-    Quaternion rotation = Quaternion.LookRotation(leta);
+    var direction = targetPos - character.transform.position;
+    direction.y = 0;
+    Quaternion rotation = Quaternion.LookRotation(direction);
     // Eases the rotation by TurnSpeed times deltaTime rather than snapping.
     rotation = Quaternion.Lerp(character.transform.rotation, rotation, character.TurnSpeed * Time.deltaTime);
     rb.MoveRotation(rotation);

@@ -21,19 +21,19 @@ public class CharacterCanSeeTrail : CharacterConditionalBase
   public override TaskStatus OnUpdate()
   {
     // Buffer is allocated every update; hits beyond maxCollisionCount are dropped.
-    SphereCollider[] aaa = new SphereCollider[maxCollisionCount];
-    var num = Physics.OverlapSphereNonAlloc(transform.position, viewDistance.Value, aaa, objectLayerMask, QueryTriggerInteraction.Collide);
-    if (num > 0)
+    SphereCollider[] results = new SphereCollider[maxCollisionCount];
+    var amount = Physics.OverlapSphereNonAlloc(transform.position, viewDistance.Value, results, objectLayerMask, QueryTriggerInteraction.Collide);
+    if (amount > 0)
     {
       var dis = float.MaxValue;
-      TrailInfo sharedCollider = null;
-      for (int i = 0; i < num; i++)
+      TrailInfo resultInfo = null;
+      for (int i = 0; i < amount; i++)
       {
-        SphereCollider item = aaa[i];
+        SphereCollider item = results[i];
 
         if (item == null)
         {
-          // Stops at the first empty slot; only num entries are filled anyway.
+          // Stops at the first empty slot; only amount entries are filled anyway.
           break;
         }
 
@@ -44,18 +44,18 @@ public class CharacterCanSeeTrail : CharacterConditionalBase
         if (newDis < viewDistance.Value && newAngle < fieldOfViewAngle.Value * 0.5f)
         {
           //判断 删除自己
-          Character targetChrarcter = item.GetComponentInParent<CharacterAnget>().Owner;
-          if (targetChrarcter == character) continue;
+          Character targetCharacter = item.GetComponentInParent<CharacterAnget>().Owner;
+          if (targetCharacter == character) continue;
           if (newDis < dis)
           {
             dis = newDis;
-            sharedCollider = new TrailInfo(targetChrarcter, item, item.center);
+            resultInfo = new TrailInfo(targetCharacter, item, item.center);
           }
         }
       }
-      if (sharedCollider != null)
+      if (resultInfo != null)
       {
-        character.CurrentTargetTrail = sharedCollider;
+        character.CurrentTargetTrail = resultInfo;
         return TaskStatus.Success;
       }
       return TaskStatus.Failure;

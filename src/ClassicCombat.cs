@@ -96,14 +96,14 @@ public class ClassicCombat : Combatbase,IEvent
             return;
         }
         var enemy = DataStore.instance.DataProvider<CharacterSkinTable>().CreateRandomCharacter();
-        var enemyCompenect = enemy.GetComponent<Character>();
-        enemyCompenect.Color = GetRandomColor();
+        var enemyCharacter = enemy.GetComponent<Character>();
+        enemyCharacter.Color = GetRandomColor();
         Vector2 direction = UnityEngine.Random.insideUnitCircle * UnityEngine.Random.Range(10, 140);
         enemy.transform.position = sp.GetSpawnPosition();
-        enemyCompenect.Reset();
-        Characters.Add(enemyCompenect);
-        sp.SetCharacter(enemyCompenect);
-        EventCenter.Broadcast<Character>(EventDefine.OnCharacterSpawn, enemyCompenect);
+        enemyCharacter.Reset();
+        Characters.Add(enemyCharacter);
+        sp.SetCharacter(enemyCharacter);
+        EventCenter.Broadcast<Character>(EventDefine.OnCharacterSpawn, enemyCharacter);
     }
     void InitPlayer()
     {
@@ -164,18 +164,18 @@ public class ClassicCombat : Combatbase,IEvent
                 if (c2.NewAreaVertices.Count > 0)
                 {
                     // A rival with a trail partly outside the new area escapes.
-                    bool test = c2.NewAreaVertices.Any(n => !GameManager.IsPointInPolygon(new Vector2(n.x, n.z), character.AreaVertices2d));
+                    bool trailOutside = c2.NewAreaVertices.Any(n => !GameManager.IsPointInPolygon(new Vector2(n.x, n.z), character.AreaVertices2d));
 
-                    if (test)
+                    if (trailOutside)
                     {
                         continue;
                     }
                 }
                 // 再判断他的所有色块的所有顶点,都在地上，表示他跑到自己地盘里了,也会死！！！
                 //这个判断条件是--->有一点不在的话，就是不会死的！
-                bool test2 = c2.AreaVertices.Any(n => !GameManager.IsPointInPolygon(new Vector2(n.x, n.z), character.AreaVertices2d));
+                bool areaOutside = c2.AreaVertices.Any(n => !GameManager.IsPointInPolygon(new Vector2(n.x, n.z), character.AreaVertices2d));
 
-                if (!test2)
+                if (!areaOutside)
                 {
                     toBeKill.Add(c2);
                 }

@@ -27,10 +27,10 @@ public class EnemyAIBase : StateMachineBehaviour
     // Aims 30 units past the target so the heading does not swing wildly as the opponent nears it.
     Vector3 offset = (targetPos - enemyController.transform.position).normalized * 30;
     targetPos = targetPos + offset;
-    var leta = targetPos - enemyController.transform.position;
+    var direction = targetPos - enemyController.transform.position;
     // Flattened to the ground plane so the turn is yaw only.
-    leta.y = 0;
-    Quaternion rotation = Quaternion.LookRotation(leta);
+    direction.y = 0;
+    Quaternion rotation = Quaternion.LookRotation(direction);
     // Turns only a fraction toward the goal each frame, TurnSpeed times deltaTime; at 5 and 0.02 s
     // that is 10%.
     rotation = Quaternion.Lerp(enemyController.transform.rotation, rotation, enemyController.TurnSpeed * Time.deltaTime);
@@ -42,8 +42,8 @@ public class EnemyAIBase : StateMachineBehaviour
   {
     // Picks a point moveRadius ahead, rotated by angle degrees about the up axis from the current
     // facing.
-    Vector3 rightAngle = Quaternion.AngleAxis(angle, Vector3.up) * enemyController.transform.forward * moveRadius;
-    var pos = enemyController.transform.position + rightAngle;
+    Vector3 offset = Quaternion.AngleAxis(angle, Vector3.up) * enemyController.transform.forward * moveRadius;
+    var pos = enemyController.transform.position + offset;
     GotoTarget(pos);
   }
 

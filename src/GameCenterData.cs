@@ -73,14 +73,14 @@ public class GameCenterData : DataProvider
         });
 
         //最高分数纪录
-        ILeaderboard maxScoreLeaderboardmaa = Social.CreateLeaderboard();
-        maxScoreLeaderboardmaa.id = "com.solbezo.chicken.io.score";
-        maxScoreLeaderboardmaa.SetUserFilter(new string[] { Social.localUser.id });
-        maxScoreLeaderboardmaa.LoadScores(result =>
+        ILeaderboard maxScoreLeaderboard = Social.CreateLeaderboard();
+        maxScoreLeaderboard.id = "com.solbezo.chicken.io.score";
+        maxScoreLeaderboard.SetUserFilter(new string[] { Social.localUser.id });
+        maxScoreLeaderboard.LoadScores(result =>
         {
-            if (result && maxScoreLeaderboardmaa.localUserScore != null)
+            if (result && maxScoreLeaderboard.localUserScore != null)
             {
-                userData.MaxScoreRecord = (int)maxScoreLeaderboardmaa.localUserScore.value;
+                userData.MaxScoreRecord = (int)maxScoreLeaderboard.localUserScore.value;
             }
         });
     }

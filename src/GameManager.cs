@@ -35,7 +35,7 @@ public class GameManager : Manager<GameManager>, IEvent
     public static void DeformEnemyArea(Character enemy, List<Vector3> newAreaVertices)
     {
         var inVertStarts = new List<int>();
-        var inVerEnds = new List<int>();
+        var inVertEnds = new List<int>();
         var oldVertices2d = enemy.AreaVertices2d;
 
         // -1 means unset. A run starts at the first vertex inside the enemy polygon and ends at
@@ -64,7 +64,7 @@ public class GameManager : Manager<GameManager>, IEvent
                     {
                         hasRecordOut = i;
                         inVertStarts.Add(hasRecordIn);
-                        inVerEnds.Add(hasRecordOut);
+                        inVertEnds.Add(hasRecordOut);
 
                         hasRecordIn = -1;
                         hasRecordOut = -1;
@@ -78,7 +78,7 @@ public class GameManager : Manager<GameManager>, IEvent
         if (hasRecordIn != -1 && hasRecordOut == -1)
         {
             inVertStarts.Add(hasRecordIn);
-            inVerEnds.Add(newAreaVertices.Count - 1);
+            inVertEnds.Add(newAreaVertices.Count - 1);
         }
 
         // If no path vertex lies inside the enemy area, the enemy is left untouched and UpdateArea
@@ -98,7 +98,7 @@ public class GameManager : Manager<GameManager>, IEvent
             if (IsPointInPolygon(vert, oldVertices2d))
             {
                 vertices.Clear();
-                for (int j = inVertStarts[i]; j <= inVerEnds[i]; j++)
+                for (int j = inVertStarts[i]; j <= inVertEnds[i]; j++)
                 {
                     vertices.Add(newAreaVertices[j]);
                 }
@@ -325,31 +325,31 @@ public class GameManager : Manager<GameManager>, IEvent
                 }
                 else
                 {
-                    var areaVerticesForward = new List<Vector3>(areaVertices);
+                    var areaVerticesBackward = new List<Vector3>(areaVertices);
                     for (int i = 0; i < newVertJonCount; i++)
                     {
-                        areaVerticesForward.Insert(vertJonStartIndex, newAreaVertices[i]);
+                        areaVerticesBackward.Insert(vertJonStartIndex, newAreaVertices[i]);
                     }
-                    areaVerticesForward = areaVerticesForward.Except(vertsNotInBackward).ToList();
-                    character.AreaVertices = areaVerticesForward;
+                    areaVerticesBackward = areaVerticesBackward.Except(vertsNotInBackward).ToList();
+                    character.AreaVertices = areaVerticesBackward;
                     character.RecreateVertices2d();
                 }
             }
             else
             {
-                var pointInBackWardPolygon = vertsNotInBackward[1];
+                var pointInBackwardPolygon = vertsNotInBackward[1];
                 var newVertices2D = Vertices2D(newAreaVertices);
-                var pointInForwardPolygonIn2d = IsPointInPolygon(new Vector2(pointInBackWardPolygon.x, pointInBackWardPolygon.z), newVertices2D);
+                var pointInBackwardPolygonIn2d = IsPointInPolygon(new Vector2(pointInBackwardPolygon.x, pointInBackwardPolygon.z), newVertices2D);
 
-                if (pointInForwardPolygonIn2d)
+                if (pointInBackwardPolygonIn2d)
                 {
-                    var areaVerticesForward = new List<Vector3>(areaVertices);
+                    var areaVerticesBackward = new List<Vector3>(areaVertices);
                     for (int i = 0; i < newVertJonCount; i++)
                     {
-                        areaVerticesForward.Insert(vertJonStartIndex, newAreaVertices[i]);
+                        areaVerticesBackward.Insert(vertJonStartIndex, newAreaVertices[i]);
                     }
-                    areaVerticesForward = areaVerticesForward.Except(vertsNotInBackward).ToList();
-                    character.AreaVertices = areaVerticesForward;
+                    areaVerticesBackward = areaVerticesBackward.Except(vertsNotInBackward).ToList();
+                    character.AreaVertices = areaVerticesBackward;
                     character.RecreateVertices2d();
                 }
                 else

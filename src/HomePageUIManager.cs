@@ -142,8 +142,8 @@ public class HomePageUIManager : Singleton<HomePageUIManager>, IEvent
     {
         // This placement ID must match the one checked in HandheldOnUnityADFinished, or the reward
         // is never granted.
-        bool isshowAd = unityAdData.Show("ChangeSkinRewardedVideo");
-        if (isshowAd == false)
+        bool isShowAd = unityAdData.Show("ChangeSkinRewardedVideo");
+        if (isShowAd == false)
         {
             EventCenter.Broadcast(EventDefine.OnShowMessage, "信号不好，请检查网络...");
         }

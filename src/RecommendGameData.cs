@@ -98,8 +98,8 @@ public class RecommendGameData : DataProviderSaved
 
     public void LoadJson(string json)
     {
-        var recommedGameDataConfig = JsonMapper.ToObject<RecommendGameDataConfig>(new JsonReader(json));
-        List<RecommendGameItem> items = recommedGameDataConfig.Games.ToList();
+        var recommendGameDataConfig = JsonMapper.ToObject<RecommendGameDataConfig>(new JsonReader(json));
+        List<RecommendGameItem> items = recommendGameDataConfig.Games.ToList();
         SetItems(items);
     }
 
