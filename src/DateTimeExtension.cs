@@ -14,7 +14,7 @@ public static class DateTimeExtension
         DateTime time = new DateTime(1970, 1, 1);
         // One second is 10,000,000 ticks. For example, 60 gives 600,000,000 ticks, which is
         // 1970-01-01 00:01:00.
-        long lTime = timeStamp * 10000000;
+        long lTime = timeStamp * TimeSpan.TicksPerSecond;
         TimeSpan toNow = new TimeSpan(lTime);
         return time.Add(toNow);
     }

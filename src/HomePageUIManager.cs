@@ -140,9 +140,7 @@ public class HomePageUIManager : Singleton<HomePageUIManager>, IEvent
 
     public void ShowChangeSkinAd()
     {
-        // This placement ID must match the one checked in HandheldOnUnityADFinished, or the reward
-        // is never granted.
-        bool isShowAd = unityAdData.Show("ChangeSkinRewardedVideo");
+        bool isShowAd = unityAdData.Show(UnityAdData.changeSkinAdPlacementID);
         if (isShowAd == false)
         {
             EventCenter.Broadcast(EventDefine.OnShowMessage, "信号不好，请检查网络...");
@@ -164,7 +162,7 @@ public class HomePageUIManager : Singleton<HomePageUIManager>, IEvent
     void HandheldOnUnityADFinished(string placementID)
     {
         // Other placements finish without a reward here.
-        if (placementID == "ChangeSkinRewardedVideo")
+        if (placementID == UnityAdData.changeSkinAdPlacementID)
         {
             SkinItem skin = skinTable.GetRandomSkin();
             // Expiry uses the local clock; RefreshSkin applies a saved skin only while IsInvalid

@@ -102,7 +102,7 @@ public struct INT : System.IEquatable<INT>
             // stored as 200 with unit 0; a zero difference comes down to unit 0.
             while (newValue.number >= 0 && newValue.number < 1 && newValue.unit > 0)
             {
-                newValue.number *= 1000;
+                newValue.number *= kNumberMaxValue;
                 --newValue.unit;
             }
             return newValue;
@@ -120,7 +120,7 @@ public struct INT : System.IEquatable<INT>
                 INT newValue = new INT(biger.number - smaller.number, newUnit);
                 while (newValue.number > 0 && newValue.number < 1 && newValue.unit > 0)
                 {
-                    newValue.number *= 1000;
+                    newValue.number *= kNumberMaxValue;
                     --newValue.unit;
                 }
                 return newValue;
@@ -141,11 +141,11 @@ public struct INT : System.IEquatable<INT>
         int _unit = 0;
         while (a.unit > 0)
         {
-            oldValue *= 1000;
+            oldValue *= kNumberMaxValue;
             a.unit--;
             if (oldValue > kNumberMaxValue)
             {
-                oldValue /= 1000;
+                oldValue /= kNumberMaxValue;
                 _unit++;
             }
         }
@@ -159,11 +159,11 @@ public struct INT : System.IEquatable<INT>
         int _unit = 0;
         while (a.unit > 0)
         {
-            oldValue *= 1000;
+            oldValue *= kNumberMaxValue;
             a.unit--;
             if (oldValue > kNumberMaxValue)
             {
-                oldValue /= 1000;
+                oldValue /= kNumberMaxValue;
                 _unit++;
             }
         }
@@ -298,7 +298,7 @@ public struct INT : System.IEquatable<INT>
             }
             else
             {
-                double newNumber = (System.Math.Truncate((System.Double)(number))) / 1;
+                double newNumber = System.Math.Truncate(number);
                 return string.Format("{0:N0}", newNumber);
             }
         }
