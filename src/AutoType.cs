@@ -311,7 +311,7 @@ public class AutoType
         {
             // The first element is read as long and then float, the second as int, and both are
             // passed to INT's constructor.
-            return new INT((float)((long)body.json[0]), (int)(body.json[1]));
+            return new INT((long)body.json[0], (int)body.json[1]);
         }
         else if (body.defaultValue != null)
         {

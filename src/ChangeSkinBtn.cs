@@ -31,7 +31,7 @@ public class ChangeSkinBtn : MonoBehaviour
         var s1 = DOTween.To(() => rote, x => rote = x, -360, 1f).SetEase(Ease.OutQuad);
         s1.OnUpdate(() =>
         {
-            starImg.GetComponent<RectTransform>().GetComponent<RectTransform>().eulerAngles = new Vector3(0, 0, rote);
+            starImg.GetComponent<RectTransform>().eulerAngles = new Vector3(0, 0, rote);
         });
 
 

@@ -64,8 +64,6 @@ public class ClassicCombat : Combatbase,IEvent
 
     private SpawnPoint GetSpawnPoint()
     {
-        SpawnPoint spn = null;
-
         // Only points whose CanSpawn accepts the current characters are candidates; with none
         // left, null comes back.
         var spns = spawnPoints.Where(n => n.CanSpawn(Characters)).ToList();
@@ -73,7 +71,7 @@ public class ClassicCombat : Combatbase,IEvent
         {
             return spns[UnityEngine.Random.Range(0, spns.Count)];
         }
-        return spn;
+        return null;
     }
 
     void SpawnEnemies()

@@ -375,7 +375,7 @@ public class GameManager : Manager<GameManager>, IEvent
     /// </summary>
     public static Vector2[] Vertices2D(List<Vector3> vertices)
     {
-        return vertices.Select(n => { return new Vector2(n.x, n.z); }).ToArray();
+        return vertices.Select(n => new Vector2(n.x, n.z)).ToArray();
     }
 
     /// <summary>

@@ -55,7 +55,7 @@ public class GameSettingData : DataProviderSaved
     //累积摇摆次数 弹出评论对话框
     public int AskRateAfterPlayCount = 10;
 
-    public static new GameSettingData Create()
+    public static GameSettingData Create()
     {
         var instance = new GameSettingData();
 

@@ -13,7 +13,7 @@ public class InternetData : DataProviderSaved
         get
         {
             // Lazily converts the saved timestamp once; afterwards the nullable cache is used.
-            if (!_nextCheckTime.HasValue || !_nextCheckTime.HasValue)
+            if (!_nextCheckTime.HasValue)
                 _nextCheckTime = DateTimeExtension.GetTime(nextCheckInternetTime);
             return _nextCheckTime.Value;
         }
@@ -52,7 +52,7 @@ public class InternetData : DataProviderSaved
         }
     }
 
-    public static new InternetData Create()
+    public static InternetData Create()
     {
         var instance = new InternetData();
 

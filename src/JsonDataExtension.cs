@@ -27,26 +27,26 @@ public static class JsonDataExtension
 
     public static int[] GetIntArray(this JsonData jsonData, string key)
     {
-        int[] cooldowns;
+        int[] values;
 
         // A missing key gives an empty array. Elements are cast directly, so each must be a JSON
         // integer.
         if (jsonData.ContainsKey(key))
         {
             var array = jsonData[key];
-            cooldowns = new int[array.Count];
+            values = new int[array.Count];
             for (int i = 0; i < array.Count; i++)
             {
                 var value = array[i];
-                cooldowns[i] = (Int32)value;
+                values[i] = (Int32)value;
             }
         }
         else
         {
-            cooldowns = new int[0];
+            values = new int[0];
         }
 
-        return cooldowns;
+        return values;
     }
 
     public static int GetInt(this JsonData jsonData, string key)
@@ -62,15 +62,14 @@ public static class JsonDataExtension
 
     public static float[] GetFloatArray(this JsonData jsonData)
     {
-        var array = jsonData;
-        float[] points = new float[array.Count];
-        for (int i = 0; i < array.Count; i++)
+        float[] values = new float[jsonData.Count];
+        for (int i = 0; i < jsonData.Count; i++)
         {
-            var value = array[i];
+            var value = jsonData[i];
             // Each element is parsed from its text, so numbers written as strings also work.
-            points[i] = Convert.ToSingle(value.ToString());
+            values[i] = Convert.ToSingle(value.ToString());
         }
-        return points;
+        return values;
     }
 
     public static Vector3 GetVector3(this JsonData jsonData, string key)
@@ -104,13 +103,13 @@ public static class JsonDataExtension
     public static string[] GetStringArray(this JsonData jsonData, string key)
     {
         var array = jsonData[key];
-        string[] points = new string[array.Count];
+        string[] values = new string[array.Count];
         for (int i = 0; i < array.Count; i++)
         {
             var value = array[i];
-            points[i] = (string)value;
+            values[i] = (string)value;
         }
-        return points;
+        return values;
     }
 
     /// <summary>

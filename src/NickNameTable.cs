@@ -3,7 +3,7 @@ using UnityEngine;
 
 public class NickNameTable : DataProvider
 {
-    public static new NickNameTable Create()
+    public static NickNameTable Create()
     {
         var instance = new NickNameTable();
 

@@ -81,7 +81,7 @@ public class RecommendGameData : DataProviderSaved
     [SerializeField]
     public List<RecommendGameItem> Items;
 
-    public static new RecommendGameData Create()
+    public static RecommendGameData Create()
     {
         var instance = new RecommendGameData();
 

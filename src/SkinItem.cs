@@ -35,7 +35,7 @@ public class SkinItem
         {
             // Only the long timestamp is serialized; the DateTime cache is rebuilt from it on
             // first read.
-            if(!_invalidTime.HasValue || _invalidTime == null)
+            if(!_invalidTime.HasValue)
                 _invalidTime = _InvalidTimeLong.GetTime();
             return _invalidTime.Value;
         }

@@ -80,7 +80,6 @@ public class SpawnPoint : MonoBehaviour, IEvent
     // Blocks when any character's ground position (x, z) lies inside the ten-point ring.
     if (characters.Any(n => GameManager.IsPointInPolygon(new Vector2(n.transform.position.x, n.transform.position.z), vertices2d)))
     {
-      var character = characters.First(n => GameManager.IsPointInPolygon(new Vector2(n.transform.position.x, n.transform.position.z), vertices2d));
       return false;
     }
     // Blocks when any ring point lies inside a character's territory polygon.

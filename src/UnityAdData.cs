@@ -47,7 +47,7 @@ public class UnityAdData : DataProvider, IUnityAdsListener
 
     #region OverrideUnityLifeCycle
 
-    public static new UnityAdData Create()
+    public static UnityAdData Create()
     {
         var instance = new UnityAdData();
 
@@ -105,9 +105,8 @@ public class UnityAdData : DataProvider, IUnityAdsListener
         showing = true;
         // Returns true once the show is requested, not when the ad completes; the outcome arrives
         // in OnUnityAdsDidFinish.
-        bool result = true;
         Advertisement.Show(placementId);
-        return result;
+        return true;
     }
     #endregion
 

@@ -7,7 +7,7 @@ using UnityEngine;
 /// </summary>
 public class UserData : DataProviderSaved
 {
-    public static new UserData Create()
+    public static UserData Create()
     {
         var instance = new UserData();
 
