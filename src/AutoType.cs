@@ -296,7 +296,7 @@ public class AutoType
         if (body.json != null)
         {
             // Components are read as whole numbers through long.
-            return new Vector2(((long)body.json[0]), ((long)body.json[1]));
+            return new Vector2((long)body.json[0], (long)body.json[1]);
         }
         else if (body.defaultValue != null)
         {
